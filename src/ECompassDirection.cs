@@ -1,0 +1,11 @@
+public enum ECompassDirection
+{
+    north,
+    northeast,
+    east,
+    southeast,
+    south,
+    southwest,
+    west,
+    northwest
+}

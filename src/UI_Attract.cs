@@ -1,0 +1,3 @@
+public class UI_Attract : TM_UI_Base
+{
+}

@@ -1,0 +1,6 @@
+using TMPro;
+
+public class UI_GameOver : TM_UI_Base
+{
+    public TextMeshProUGUI txtScore;
+}
