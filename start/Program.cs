@@ -29,6 +29,8 @@ public static class Program
                 }
             }
 
+            // A text hidden since it was printed counts as unprinted, so it shows again when it comes back.
+            Dictionary<TextMeshProUGUI, string> dictShown = new Dictionary<TextMeshProUGUI, string>();
             foreach (TextMeshProUGUI txt in goCanvas.GetComponentsInChildren<TextMeshProUGUI>())
             {
                 string strText = txt.text ?? "";
@@ -36,9 +38,13 @@ public static class Program
                 if (txt.enabled && strText != (strOld ?? ""))
                 {
                     Console.WriteLine(txt.name + ": " + strText.Replace("\n", " / "));
-                    dictPrinted[txt] = strText;
+                }
+                if (txt.enabled)
+                {
+                    dictShown[txt] = strText;
                 }
             }
+            dictPrinted = dictShown;
         }
         return 0;
     }
