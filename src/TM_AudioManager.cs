@@ -5,20 +5,13 @@ public static class TM_AudioManager
 {
     const int kNumSources = 8;
 
-    static GameObject goAudioSources;
     static AudioSource uiSource;
     static List<AudioSource> listFreeSources;
     static List<AudioSource> listBusySources;
 
     public static void InitSources()
     {
-        // Kept until its object is destroyed, as happens when the scene is torn down.
-        if (goAudioSources != null)
-        {
-            return;
-        }
-
-        goAudioSources = new GameObject("TM_AudioManager");
+        GameObject goAudioSources = new GameObject("TM_AudioManager");
         uiSource = goAudioSources.AddComponent<AudioSource>();
         listFreeSources = new List<AudioSource>();
         listBusySources = new List<AudioSource>();
@@ -30,7 +23,6 @@ public static class TM_AudioManager
 
     public static void PlayClip(AudioClip clip)
     {
-        InitSources();
         // With every source busy the clip is skipped.
         if (clip == null || listFreeSources.Count == 0)
         {
@@ -47,7 +39,6 @@ public static class TM_AudioManager
 
     public static void PlayUIClip(AudioClip clip)
     {
-        InitSources();
         if (clip == null)
         {
             return;
@@ -58,7 +49,6 @@ public static class TM_AudioManager
 
     public static void Update()
     {
-        InitSources();
         for (int i = listBusySources.Count - 1; i >= 0; i--)
         {
             if (!listBusySources[i].isPlaying)
