@@ -255,7 +255,7 @@ public static class Scene
     {
         GameObject go = Prefab(strName, iPickupLayer);
         Sprite(go);
-        Circle(go, 0.5f);
+        Circle(go, 0.5f).isTrigger = true;
         // Before the LDGameActor, so the actor's LateUpdate places it last.
         LDPickup pickup = go.AddComponent<LDPickup>();
         go.AddComponent<LDGameActor>().myShadowSprite = Sprite(Child(go, "Shadow"));
@@ -266,7 +266,7 @@ public static class Scene
     {
         GameObject go = Prefab(strName, iLayer);
         Sprite(go);
-        Circle(go, 0.2f);
+        Circle(go, 0.2f).isTrigger = true;
         LDProjectile shot = go.AddComponent<LDProjectile>();
         shot.fDamage = fDamage;
         shot.fSpeed = fSpeed;
