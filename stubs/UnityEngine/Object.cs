@@ -89,10 +89,6 @@ namespace UnityEngine
         internal bool bPrefab;
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -240,7 +236,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
@@ -274,13 +269,6 @@ namespace UnityEngine
             position = vPos;
             rotation = qRot;
             Engine.Wake(go);
-        }
-
-        public int childCount { get { return listChildren.Count; } }
-
-        public Transform GetChild(int iIndex)
-        {
-            return listChildren[iIndex];
         }
 
         public Vector3 position
