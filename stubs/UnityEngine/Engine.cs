@@ -226,10 +226,10 @@ namespace UnityEngine
             foreach (Transform child in go.transform.listChildren.ToArray())
                 DestroyNow(child.go);
 
-            go.transform.SetParent(null);
             go.bDestroyed = true;
             foreach (Component comp in go.listComponents)
                 comp.bDestroyed = true;
+            go.transform.parentTransform?.listChildren.Remove(go.transform);
             listObjects.Remove(go);
         }
 
