@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -301,5 +303,26 @@ public class GameOverTests : GameTest
         DieWithScore(80);
         Assert.Equal(EGameState.leaderboards, game.GameState);
         Assert.Equal("1. BEAR 80\n2. BEAR 50\n", Text("Entries"));
+    }
+}
+
+public class ProgramTests : GameTest
+{
+    [Fact]
+    public void InputLinesDriveTheGameAndChangedTextsArePrinted()
+    {
+        TextWriter oldOut = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        Console.SetIn(new StringReader("- 30\ntype e\nd 20\n- 2\n"));
+        int iExit = Program.Main();
+        Console.SetOut(oldOut);
+
+        Assert.Equal(0, iExit);
+        string[] aLines = output.ToString().Split('\n');
+        Assert.Single(aLines, "Title: HONEY BEAR");
+        Assert.Contains("Score: SCORING BLOCKED / 0", aLines);
+        int iNoBees = Array.IndexOf(aLines, "Bees: BEES FARMED: 0/8");
+        Assert.True(iNoBees >= 0 && Array.IndexOf(aLines, "Bees: BEES FARMED: 1/8") > iNoBees);
     }
 }
