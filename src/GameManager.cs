@@ -340,7 +340,7 @@ public class GameManager : MonoBehaviour
         // z of -1 keeps the result in front of objects at z 0 on the camera's side.
         vPos.z = -1;
 
-        theCamera.QuantizeVectorForPixelPerfection(vPos);
+        vPos = theCamera.QuantizeVectorForPixelPerfection(vPos);
 
         return vPos;
     }

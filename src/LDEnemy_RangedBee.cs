@@ -48,7 +48,7 @@ public class LDEnemy_RangedBee : LDGameActor
 	{
 		base.Update();
 
-		if (bDied) {
+		if (bDied || GameManager.GetGame().GameState != EGameState.gameplay) {
 			return;
 		}
 

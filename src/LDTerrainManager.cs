@@ -426,7 +426,7 @@ public class LDTerrainManager : MonoBehaviour
         {
             vMeshPos.x = 0;
         }
-        else if (vMeshPos.y < 0)
+        if (vMeshPos.y < 0)
         {
             vMeshPos.y = 0;
         }

@@ -160,14 +160,15 @@ public class MapGrid
         Vector2 vTileLoc = GetVectorForTile(iTileIdx);
 
         // Walks the square of (2r+1) by (2r+1) tiles centred on the tile, so a radius of 1 touches
-        // 9 tiles. Indexes before 0 or past the last tile are dropped by SetTile.
+        // 9 tiles. Columns off the map are skipped, and rows off it are dropped by SetTile.
         for (int y = (int)vTileLoc.y - iRadius; y <= vTileLoc.y + iRadius; ++y)
         {
             for (int x = (int)vTileLoc.x - iRadius; x <= vTileLoc.x + iRadius; ++x)
             {
                 // Every changed tile marks the terrain manager dirty again, so a big radius means
                 // many dirty calls.
-                ChangeTileToTerrain(x + (y * iWorldSizeX), changeTo);
+                if (x >= 0 && x < iWorldSizeX)
+                    ChangeTileToTerrain(x + (y * iWorldSizeX), changeTo);
             }
         }
     }
@@ -304,6 +305,9 @@ public class MapGrid
                 --iBaseIdx;
                 break;
         }
+
+        if (iBaseIdx < 0 || iBaseIdx >= iMaxTiles)
+            return -1;
 
         return iBaseIdx;
     }

@@ -228,6 +228,10 @@ public class EnemyTests : GameTest
         Assert.Equal(EEnemyBeehavior.stand_and_fire, bee.beehaviorState);
         Step(120);
         Assert.True(Player.GetHealthForUI() < 100);
+        game.SetGameState(EGameState.pause_menu);
+        Step(180);
+        Assert.Equal(EEnemyBeehavior.stand_and_fire, bee.beehaviorState);
+        game.SetGameState(EGameState.gameplay);
         Step(180);
         Assert.Equal(EEnemyBeehavior.move_to_goal, bee.beehaviorState);
     }

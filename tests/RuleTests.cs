@@ -40,6 +40,12 @@ public class MapGridTests : GameTest
         Assert.Equal(-1, Map.GetTile(200 * 200));
         Assert.False(Map.SetTile(200 * 200, ETerrainType.wall));
         Assert.Equal(new Vector2(3, 2), Map.GetVectorForTile(3 + 2 * 200));
+
+        ClearAround(new Vector2(3, 100), 3);
+        Map.SetTile(199, 100, ETerrainType.grass);
+        Map.ChangeAreaToTerrain(100 * 200, 1, ETerrainType.water);
+        Assert.Equal(ETerrainType.water, Map.GetTerrainForTile(1, 101));
+        Assert.Equal(ETerrainType.grass, Map.GetTerrainForTile(199, 100));
     }
 }
 
@@ -178,6 +184,9 @@ public class CameraTests : GameTest
         Vector2 vCamera = game.theCamera.GetWorldPosition();
         Assert.InRange(vCamera.x, 240f, 250f);
         Assert.InRange(vCamera.y, 119f, 121f);
+
+        Terrain.UpdateMeshPosition(new Vector2(1.5f, 1.5f));
+        Assert.Equal(Vector3.zero, Terrain.transform.position);
     }
 }
 
