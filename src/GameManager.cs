@@ -480,7 +480,7 @@ public class GameManager : MonoBehaviour
         if (iNumSlaves == 0)
             return;
 
-        float fMult = (float)(iNumSlaves-1) * 0.2f;
+        float fMult = (iNumSlaves-1) * 0.2f;
 
         iScore += ScoreValueOnDeath + (int)(fMult * ScoreValueOnDeath );
     }

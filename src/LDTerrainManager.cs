@@ -114,10 +114,10 @@ public class LDTerrainManager : MonoBehaviour
 
                 // Vertex order within a quad (bl, br, tl, tr) must match the UV order written in
                 // BuildMesh and UpdateUVs.
-                newVertices[iVertIndex++] = new Vector3((float)iQuadX, (float)iQuadY, 0.0f); // "bottom left".... at top
-                newVertices[iVertIndex++] = new Vector3((float)(iQuadX + 1), (float)iQuadY, 0.0f);//"bottom right"
-                newVertices[iVertIndex++] = new Vector3((float)(iQuadX), (float)(iQuadY + 1), 0.0f); //"top left"
-                newVertices[iVertIndex++] = new Vector3((float)(iQuadX + 1), (float)(iQuadY + 1), 0.0f); //"top right"
+                newVertices[iVertIndex++] = new Vector3(iQuadX, iQuadY, 0.0f); // "bottom left".... at top
+                newVertices[iVertIndex++] = new Vector3(iQuadX + 1, iQuadY, 0.0f);//"bottom right"
+                newVertices[iVertIndex++] = new Vector3(iQuadX, iQuadY + 1, 0.0f); //"top left"
+                newVertices[iVertIndex++] = new Vector3(iQuadX + 1, iQuadY + 1, 0.0f); //"top right"
             }
         }
 
@@ -182,7 +182,6 @@ public class LDTerrainManager : MonoBehaviour
         float fTileHeightPercentOfTexture = fTileWidthPix / fTexHeightPix;
 
         int iTilesWide = (int)(fTexWidthPix / fTileWidthPix);
-        int iTilesHigh = (int)(fTexHeightPix / fTileWidthPix);
 
         int iVertUVIndex = 0;
 
@@ -231,8 +230,8 @@ public class LDTerrainManager : MonoBehaviour
 
         // Tiles on screen plus 4 of margin so the quads still cover the edges while the mesh
         // slides by part of a tile. E.g. 1920px at 48px per tile is 40, giving 44.
-        int iTilesWide = (int)(Screen.width / iPerWidthTile);
-        int iTilesHigh = (int)(Screen.height / iPerWidthTile);
+        int iTilesWide = Screen.width / iPerWidthTile;
+        int iTilesHigh = Screen.height / iPerWidthTile;
 
         iMeshWidthInTiles = iTilesWide + 4; //find a way to make sure these defaults are set properly :c
         iMeshHeightInTiles = iTilesHigh + 4;
@@ -241,7 +240,7 @@ public class LDTerrainManager : MonoBehaviour
 
 
         // Camera starts at the mesh centre. Integer division, so 44 gives 22.
-        Vector3 vStartPos = new Vector3((float)(iMeshWidthInTiles / 2), (float)(iMeshHeightInTiles / 2), -10);
+        Vector3 vStartPos = new Vector3(iMeshWidthInTiles / 2, iMeshHeightInTiles / 2, -10);
 
         theCamera.SetTransformBase(vStartPos);
     }
@@ -315,7 +314,7 @@ public class LDTerrainManager : MonoBehaviour
         }
 
         //spawn some rocks
-        Vector2 vBreakPos = new Vector2((float)(iTileID % iWorldWidth), (float)(iTileID / iWorldWidth)) + vGibnut;
+        Vector2 vBreakPos = new Vector2(iTileID % iWorldWidth, iTileID / iWorldWidth) + vGibnut;
         GameManager.GetGame().SpawnGibs(new Vector3(vBreakPos.x, vBreakPos.y, 0.5f), "Prefabs/gibs_rocks", Random.Range(4, 9), 3.0f * fSizeMult, 7.0f * fSizeMult);
 
         if (bGetChunky)
@@ -440,9 +439,6 @@ public class LDTerrainManager : MonoBehaviour
 
             UpdateUVs();
         }
-
-        int iPxPerTile = theCamera.pxPerTile;
-        float fPixelsPerTile = (float)iPxPerTile;
 
         // Whole tiles scroll through UVs and only the fraction moves the transform. E.g.
         // vMeshPos.x 37.3 samples from map column 37 and shifts the mesh by -0.3.
