@@ -75,9 +75,8 @@ public class GameManager : MonoBehaviour
 
     void Awake()
     {
-        // Sized 9 to hold one slot per state registered below. Adding an EGameState value beyond
-        // index 8 needs a bigger array, or SetGameState will index out of range.
-        Action_EnterNewState = new Action<EGameState>[9];
+        // One slot per state, so an EGameState value added before MAX gets a slot too.
+        Action_EnterNewState = new Action<EGameState>[(int)EGameState.MAX];
         Action_EnterNewState[(int)EGameState.leaderboards] = OnEnterLeaderboards;
         Action_EnterNewState[(int)EGameState.main_menu] = OnEnterMainMenu;
         Action_EnterNewState[(int)EGameState.game_over] = OnEnterGameOver;
