@@ -322,14 +322,14 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public Vector2 GetGameWorldPositionFromTransformPosition(Vector3 vUnityPosition)
     {
-        Vector2 fGamePos = theCamera.GetWorldPosition();
+        Vector2 vGamePos = theCamera.GetWorldPosition();
 
         //convert so camera is at gamepos
         var vCameraOffsetInUnity = (Vector2)vUnityPosition - (Vector2)theCamera.transform.position;
 
-        fGamePos += vCameraOffsetInUnity;
+        vGamePos += vCameraOffsetInUnity;
 
-        return fGamePos;
+        return vGamePos;
     }
 
     public Vector3 GetScreenspaceVectorFromGamePosition(Vector2 vGamePos)

@@ -773,15 +773,15 @@ public class LDTerrainManager : MonoBehaviour
 
         listSlaveMachineSlots[iForceSlot] = GameManager.GetGame().SpawnActorPrefab(vBonusSlavePositions[iForceSlot], "Prefabs/prefab_bee_slave", true).gameObject;
 
-        LDBeeSlaveActor getIdxSetting = listSlaveMachineSlots[iForceSlot].GetComponent<LDBeeSlaveActor>();
-        getIdxSetting.iMyMachineSlot = iForceSlot;
+        LDBeeSlaveActor slaveActor = listSlaveMachineSlots[iForceSlot].GetComponent<LDBeeSlaveActor>();
+        slaveActor.iMyMachineSlot = iForceSlot;
 
         // Only the first two bees this game get a 20 lifetime. Later ones keep the prefab's
         // values.
         if(iNumBeesCappedThisGame < 2)
         {
-            getIdxSetting.fTotalLifeTimeRemaining = 20; 
-            getIdxSetting.MaxLifetime = 20; 
+            slaveActor.fTotalLifeTimeRemaining = 20; 
+            slaveActor.MaxLifetime = 20; 
 
         }
         iNumBeesCappedThisGame++;
